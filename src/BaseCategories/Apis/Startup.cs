@@ -1,0 +1,67 @@
+using GALREVAN.Framework.ApiUtils;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.OpenApi.Models;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using Microsoft.AspNetCore.Mvc.ApiExplorer;
+using GALREVAN.Framework.ApiUtils.Models;
+using GALREVAN.BaseService.NewApis.SignalRHubs;
+using GALREVAN.Framework.SignalRUtils;
+
+namespace GALREVAN.BaseService.BaseCategories.Apis
+{
+    public class Startup
+    {
+        public Startup(IConfiguration configuration)
+        {
+            Configuration = configuration;
+        }
+
+        public IConfiguration Configuration { get; }
+
+        // This method gets called by the runtime. Use this method to add services to the container.
+        public void ConfigureServices(IServiceCollection services)
+        {
+            services.AddControllers();
+            // Default options are used, so a version is not assumed when a request omits one.
+            services.AddApiVersioning();
+            services.AddSwaggerGen(c =>
+            {
+                c.SwaggerDoc("v1", new OpenApiInfo { Title = "GALREVAN.BaseService.BaseCategories.Apis", Version = "v1" });
+            });
+        }
+
+        // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
+        public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
+        {
+            // Exception details and the Swagger endpoints exist only in Development. Other
+            // environments get neither.
+            if (env.IsDevelopment())
+            {
+                app.UseDeveloperExceptionPage();
+                app.UseSwagger();
+                // This path must match the "v1" document name registered in SwaggerDoc above, or
+                // the UI finds no document.
+                app.UseSwaggerUI(c => c.SwaggerEndpoint("/swagger/v1/swagger.json", "GALREVAN.BaseService.BaseCategories.Apis v1"));
+            }
+
+            app.UseHttpsRedirection();
+
+            app.UseRouting();
+
+            // UseAuthorization must stay between UseRouting and UseEndpoints so the selected
+            // endpoint's metadata is known when policies are checked.
+            app.UseAuthorization();
+
+            app.UseEndpoints(endpoints =>
+            {
+                endpoints.MapControllers();
+            });
+        }
+    }
+}
