@@ -36,7 +36,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
 
         public BaseCategoryLegacyController(IBaseCategoryService categoryService, ILoggingService loggingService,
                     IBoastcaster<BaseCategory> baseCategoryBoastcaster,
-                    IHostEnvironment hostEnvironment, ILogger<BaseCategoryController> logger) : base(logger)
+                    IHostEnvironment hostEnvironment, ILogger<BaseCategoryLegacyController> logger) : base(logger)
         {
             _categoryService = categoryService;
             _loggingService = loggingService;
@@ -98,7 +98,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
                 queryParams.Type = type;
                 queryParams.Recursive = recursive;
                 queryParams.ParentId = parentId;
-                queryParams.ACLObjectCode = aclObjectId;
+                queryParams.ACLObjectId = aclObjectId;
                 queryParams.ACLObjectCode = aclObjectCode;
                 if (!string.IsNullOrEmpty(sort))
                 {
@@ -152,6 +152,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
                         var mapper = AutoMapperUtils.GetIgnoreNullMapper<CategoryRequestModel, BaseCategory>();
                         var request = mapper.Map<BaseCategory>(model);
                         request.ApplicationId = appId;
+                        request.Status = (byte)model.StatusObj;
                         var res = await _categoryService.AddAsync(appId, type, request, actor.UserId);
                         _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.EVENT_UPDATE,
                             "BaseCategory", res.Id.ToString(), $"CreateCategory[type:{res.Type}][{res.Name}]");
@@ -246,6 +247,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
                             throw new Exception("CategoryNotFound");
                         }
                         var patchRequest = AutoMapperUtils.AutoMap<CategoryPatchRequestModel, BaseCategoryPatchUpdateRequest>(request);
+                        patchRequest.Id = id;
                         
                         var res = await _categoryService.PatchUpdateAsync(appId, type, patchRequest, actor.UserId);
 

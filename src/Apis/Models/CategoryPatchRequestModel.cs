@@ -19,11 +19,7 @@ namespace GALREVAN.BaseService.Apis.Models
         public virtual string Name { get; set; }
         [MaxLength(400)]
         public virtual string DisplayName { get; set; }
-        /// <summary>
-        /// The limit is 20 here but 30 in CategoryRequestModel, so a Type accepted on create can
-        /// fail a patch.
-        /// </summary>
-        [MaxLength(20)]
+        [MaxLength(30)]
         public virtual string Type { get; set; }
 
         [Obsolete("Use Code instead.")]

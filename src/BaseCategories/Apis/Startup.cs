@@ -9,9 +9,12 @@ using Microsoft.OpenApi.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Microsoft.AspNetCore.Mvc.ApiExplorer;
-using GALREVAN.Framework.ApiUtils.Models;
 using GALREVAN.BaseService.NewApis.SignalRHubs;
 using GALREVAN.Framework.SignalRUtils;
+using GALREVAN.BaseCategoryService.Business;
+using GALREVAN.BaseService.Entities;
+using GALREVAN.Framework.Logging;
+using Microsoft.EntityFrameworkCore;
 
 namespace GALREVAN.BaseService.BaseCategories.Apis
 {
@@ -34,11 +37,22 @@ namespace GALREVAN.BaseService.BaseCategories.Apis
             {
                 c.SwaggerDoc("v1", new OpenApiInfo { Title = "GALREVAN.BaseService.BaseCategories.Apis", Version = "v1" });
             });
+            services.AddDbContext<BaseCategoryDbContext>(o => o.UseSqlite(Configuration.GetConnectionString("BaseCategory")));
+            services.AddScoped<IBaseCategoryService, GALREVAN.BaseCategoryService.Business.BaseCategoryService>();
+            services.AddSingleton<ILoggingService, LoggingService>();
+            services.AddSignalR();
+            services.AddSingleton<IUserConnectionManager, UserConnectionManager>();
+            services.AddSingleton<IBoastcaster<BaseCategory>, BaseCategoryBoastcaster>();
         }
 
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
         public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
         {
+            using (var scope = app.ApplicationServices.CreateScope())
+            {
+                scope.ServiceProvider.GetRequiredService<BaseCategoryDbContext>().Database.EnsureCreated();
+            }
+
             // Exception details and the Swagger endpoints exist only in Development. Other
             // environments get neither.
             if (env.IsDevelopment())
@@ -61,6 +75,7 @@ namespace GALREVAN.BaseService.BaseCategories.Apis
             app.UseEndpoints(endpoints =>
             {
                 endpoints.MapControllers();
+                endpoints.MapHub<BaseCategoryHub>($"/hubs/{BaseCategoryHub.HubName}");
             });
         }
     }

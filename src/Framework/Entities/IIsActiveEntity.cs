@@ -1,0 +1,7 @@
+namespace GALREVAN.Framework.Entities
+{
+    public interface IIsActiveEntity
+    {
+        bool IsActive { get; set; }
+    }
+}

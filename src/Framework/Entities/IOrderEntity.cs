@@ -1,0 +1,7 @@
+namespace GALREVAN.Framework.Entities
+{
+    public interface IOrderEntity
+    {
+        int? Order { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Concurrent;
+
+namespace GALREVAN.Framework.SignalRUtils
+{
+    /// <summary>
+    /// The open hub connections, each under the application of the client that opened it.
+    /// </summary>
+    public class UserConnectionManager : IUserConnectionManager
+    {
+        private readonly ConcurrentDictionary<string, Guid> _connections = new ConcurrentDictionary<string, Guid>();
+
+        public void KeepUserConnection(Guid applicationId, string connectionId)
+        {
+            _connections[connectionId] = applicationId;
+        }
+
+        public void RemoveUserConnection(string connectionId)
+        {
+            _connections.TryRemove(connectionId, out _);
+        }
+
+        public List<string> GetUserConnections(Guid applicationId)
+        {
+            return _connections.Where(x => x.Value == applicationId).Select(x => x.Key).ToList();
+        }
+    }
+}
