@@ -4,9 +4,6 @@ using GALREVAN.Framework.Entities;
 
 namespace GALREVAN.BaseService.Entities
 {
-    /// <summary>
-    /// One category of one application and type; ParentId makes the categories of a type a tree.
-    /// </summary>
     public class BaseCategory : IMetadataContentObjs, ILabelObjectsEntity, IIsActiveEntity, IOrderEntity
     {
         public Guid Id { get; set; }

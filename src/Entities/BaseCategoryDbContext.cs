@@ -15,15 +15,11 @@ namespace GALREVAN.BaseService.Entities
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             var category = modelBuilder.Entity<BaseCategory>();
-            category.HasIndex(x => new { x.ApplicationId, x.Type });
             AsJson(category.Property(x => x.ACLObject));
             AsJson(category.Property(x => x.MetadataContentObjs));
             AsJson(category.Property(x => x.LabelsObjs));
         }
 
-        /// <summary>
-        /// Keeps a structured value as JSON text in its column.
-        /// </summary>
         private static void AsJson<T>(PropertyBuilder<T> property)
         {
             property.HasConversion(v => JsonConvert.SerializeObject(v), v => JsonConvert.DeserializeObject<T>(v));

@@ -4,9 +4,6 @@ using GALREVAN.Framework.Common.Responses;
 
 namespace GALREVAN.BaseCategoryService.Business
 {
-    /// <summary>
-    /// The categories of one application and type; GetAllAsync with no type reads every type.
-    /// </summary>
     public interface IBaseCategoryService
     {
         Task<ResponsePagination<BaseCategory>> GetAllAsync(Guid applicationId, string type, BaseCategoryQueryModel query);

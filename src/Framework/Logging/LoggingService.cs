@@ -4,9 +4,6 @@ using GALREVAN.Framework.Logging.Business.Enums;
 
 namespace GALREVAN.Framework.Logging
 {
-    /// <summary>
-    /// Writes each audit event to the service's own log; no logging server runs beside it.
-    /// </summary>
     public class LoggingService : ILoggingService
     {
         private readonly ILogger<LoggingService> _logger;

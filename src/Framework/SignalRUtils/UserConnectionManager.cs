@@ -2,9 +2,6 @@ using System.Collections.Concurrent;
 
 namespace GALREVAN.Framework.SignalRUtils
 {
-    /// <summary>
-    /// The open hub connections, each under the application of the client that opened it.
-    /// </summary>
     public class UserConnectionManager : IUserConnectionManager
     {
         private readonly ConcurrentDictionary<string, Guid> _connections = new ConcurrentDictionary<string, Guid>();

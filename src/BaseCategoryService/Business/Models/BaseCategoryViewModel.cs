@@ -1,33 +1,11 @@
-using GALREVAN.Framework.Common.ACL;
-using GALREVAN.Framework.Entities;
+using GALREVAN.BaseService.Entities;
 
 namespace GALREVAN.BaseCategoryService.Business.Models
 {
-    public class BaseCategoryViewModel
+    /// <summary>
+    /// What a caller sees of a category: every field of the stored entity.
+    /// </summary>
+    public class BaseCategoryViewModel : BaseCategory
     {
-        public Guid Id { get; set; }
-        public Guid ApplicationId { get; set; }
-        public Guid? ParentId { get; set; }
-        public string Type { get; set; }
-        public string Name { get; set; }
-        public string DisplayName { get; set; }
-        public string Alias { get; set; }
-        public string Code { get; set; }
-        public string Detail { get; set; }
-        public string Description { get; set; }
-        public byte Status { get; set; }
-        public string ImageUrl { get; set; }
-        public int? Order { get; set; }
-        public bool IsActive { get; set; }
-        public string CompletePath { get; set; }
-        public string CompleteCode { get; set; }
-        public string CompleteName { get; set; }
-        public List<MetadataValue> MetadataContentObjs { get; set; }
-        public List<LabelsObj> LabelsObjs { get; set; }
-        public ACLObject ACLObject { get; set; }
-        public Guid CreatedByUserId { get; set; }
-        public DateTime CreatedOnDate { get; set; }
-        public Guid LastModifiedByUserId { get; set; }
-        public DateTime LastModifiedOnDate { get; set; }
     }
 }

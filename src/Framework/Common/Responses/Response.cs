@@ -1,8 +1,5 @@
 namespace GALREVAN.Framework.Common.Responses
 {
-    /// <summary>
-    /// The envelope of every answer: a status code and a message, with the data in subclasses.
-    /// </summary>
     public class Response
     {
         public Response(int code = 200, string message = "Success")
