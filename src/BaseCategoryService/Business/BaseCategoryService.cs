@@ -68,10 +68,6 @@ namespace GALREVAN.BaseCategoryService.Business
 
         public async Task<BaseCategory> AddAsync(Guid applicationId, string type, BaseCategory category, Guid userId)
         {
-            if (category.Id == Guid.Empty)
-            {
-                category.Id = Guid.NewGuid();
-            }
             category.CreatedByUserId = userId;
             category.CreatedOnDate = DateTime.UtcNow;
             _context.BaseCategories.Add(category);
