@@ -46,7 +46,7 @@ namespace GALREVAN.BaseCategoryService.Business
 
         public async Task<ResponsePagination<BaseCategory>> GetAllAsTreeAsync(Guid applicationId, string type)
         {
-            var all = (await Scope(applicationId, type).AsNoTracking().ToListAsync()).OrderBy(x => x.Order).ToList();
+            var all = await Scope(applicationId, type).AsNoTracking().OrderBy(x => x.Order).ToListAsync();
             foreach (var category in all)
             {
                 category.Children = all.Where(x => x.ParentId == category.Id).ToList();
