@@ -80,7 +80,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
 
         [HttpGet("{type}")]
         [ProducesResponseType(typeof(ResponsePagination<BaseCategory>), StatusCodes.Status200OK)]
-        public async Task<IActionResult> GetAll2(string type, [FromQuery] Guid? parentId,
+        public async Task<IActionResult> GetAllByType(string type, [FromQuery] Guid? parentId,
             [FromQuery] Guid? parentAppId,
             [FromQuery] bool recursive, [FromQuery] StatusEnums? statusObj, [FromQuery] string? aclObjectId, [FromQuery] string? aclObjectCode,
             [FromQuery] int page = 1, [FromQuery] int size = 20,
