@@ -173,14 +173,14 @@ namespace GALREVAN.BaseService.Apis.Controllers
                     {
                         var applicationId = appId ?? actor.ApplicationId;
 
-                        var isCategoryAvalible = await _categoryService.FindAsync(applicationId, type, id);
-                        if (isCategoryAvalible == null)
+                        var category = await _categoryService.FindAsync(applicationId, type, id);
+                        if (category == null)
                         {
                             throw new ArgumentException("CategoryNotFound");
                         }
                         var mapper = AutoMapperUtils.GetMapper<CategoryRequestModel, BaseCategory>();
                         model.Alias = model.Code;
-                        var update = mapper.Map(model, isCategoryAvalible);
+                        var update = mapper.Map(model, category);
                         update.Id = id;
                         update.Status = (byte)model.StatusObj;
                         update.CompleteName =
@@ -205,24 +205,24 @@ namespace GALREVAN.BaseService.Apis.Controllers
                     {
                         var appId = applicationId ?? actor.ApplicationId;
 
-                        var isAvalible = await _categoryService
-                            .ListByIdsAsync(appId, type, models .Select(x => x.Id));
+                        var categories = await _categoryService
+                            .ListByIdsAsync(appId, type, models.Select(x => x.Id));
 
-                        if (isAvalible == null || isAvalible.Count() == 0)
+                        if (categories == null || categories.Count() == 0)
                         {
                             throw new ArgumentException("CategoryNotFound");
                         }
 
-                        foreach (var id in models)
+                        foreach (var model in models)
                         {
-                            var exist = isAvalible.FirstOrDefault(x => x.Id == id.Id);
+                            var exist = categories.FirstOrDefault(x => x.Id == model.Id);
                             if (exist != null)
                             {
-                                exist.Order = id.Order;
+                                exist.Order = model.Order;
                             }
                         }
 
-                        var res = await _categoryService.UpdateAsync(appId, type, isAvalible, actor.UserId);
+                        var res = await _categoryService.UpdateAsync(appId, type, categories, actor.UserId);
 
                         _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.EVENT_UPDATE,
                             "BaseCategory", string.Join(",", (res.Select(x => x.Id.ToString()))), $"UpdateCategoryReorder[{string.Join(",", (res.Select(x => x.Name)))}]");
@@ -337,7 +337,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
 
         [HttpGet("{type}/{alias}/is-available")]
         [ProducesResponseType(typeof(ResponseObject<bool>), StatusCodes.Status200OK)]
-        public async Task<IActionResult> CheckAliasIsAvailble(string type, string alias)
+        public async Task<IActionResult> CheckAliasIsAvailable(string type, string alias)
         {
             return await ExecuteFunction(async (user, applicationId) =>
                 await _categoryService.IsCodeAvailable(applicationId ?? user.ApplicationId, type, null, alias)
