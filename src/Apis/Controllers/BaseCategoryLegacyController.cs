@@ -24,7 +24,7 @@ using BaseCategory = GALREVAN.BaseService.Entities.BaseCategory;
 namespace GALREVAN.BaseService.Apis.Controllers
 {
     [ApiVersion("1.0")]
-    [Route($"v{{api-version:apiVersion}}/category")]
+    [Route("v{api-version:apiVersion}/category")]
     [ApiController]
     [Obsolete]
     public class BaseCategoryLegacyController : ApiControllerBase
