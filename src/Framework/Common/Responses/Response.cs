@@ -1,8 +1,10 @@
+using Microsoft.AspNetCore.Http;
+
 namespace GALREVAN.Framework.Common.Responses
 {
     public class Response
     {
-        public Response(int code = 200, string message = "Success")
+        public Response(int code = StatusCodes.Status200OK, string message = "Success")
         {
             Code = code;
             Message = message;
