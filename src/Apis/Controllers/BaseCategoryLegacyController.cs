@@ -254,7 +254,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
                         _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.EVENT_UPDATE,
                             "BaseCategory", res.Id.ToString(), $"UpdateCategory[type:{res.Type}][{res.Name}]");
 
-                        await _baseCategoryBoastcaster.BoardcastToEveryone(appId, SignalActionEnum.EVENT_UPDATE, exist);
+                        await _baseCategoryBoastcaster.BoardcastToEveryone(appId, SignalActionEnum.EVENT_UPDATE, res);
 
                         return AutoMapperUtils.AutoMap<BaseCategory, BaseCategoryViewModel>(res);
                     }
@@ -285,7 +285,7 @@ namespace GALREVAN.BaseService.Apis.Controllers
                 _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.EVENT_UPDATE,
                     "BaseCategory", res.Id.ToString(), $"UpdateCategoryACL[type:{res.Type}][{res.Name}]");
 
-                await _baseCategoryBoastcaster.BoardcastToEveryone(appId, SignalActionEnum.EVENT_UPDATE, exist);
+                await _baseCategoryBoastcaster.BoardcastToEveryone(appId, SignalActionEnum.EVENT_UPDATE, res);
 
                 return res.ACLObject;
             });
